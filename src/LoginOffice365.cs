@@ -16,6 +16,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Security;
+using System.Configuration;
 
 namespace SellaRex
 {
@@ -234,7 +235,7 @@ namespace SellaRex
                 exchange_client = new ExchangeService();
 
                 exchange_client.Credentials = new WebCredentials(username, password);
-                exchange_client.Url = new System.Uri("https://outlook.office365.com/EWS/Exchange.asmx");
+                exchange_client.Url = new System.Uri(ConfigurationManager.AppSettings["EwsUrl"]);
                 
                 Mailbox mb1 = new Mailbox(username);
 
@@ -500,7 +501,7 @@ namespace SellaRex
                         if (authResult != null)
                         {
                             exchange_client = new ExchangeService();
-                            exchange_client.Url = new System.Uri("https://outlook.office365.com/EWS/Exchange.asmx");
+                            exchange_client.Url = new System.Uri(ConfigurationManager.AppSettings["EwsUrl"]);
                             exchange_client.Credentials = new OAuthCredentials(authResult.AccessToken);
                             exchange_client.HttpHeaders.Add("X-AnchorMailbox", authResult.Account.Username);
                             Mailbox mb1 = new Mailbox(authResult.Account.Username);

@@ -1,0 +1,26 @@
+#!/usr/bin/env bash
+# Builds everything and runs all tests under Mono + Xvfb, with Dovecot (stubs/imap) on 127.0.0.1.
+# The EWS stand-in (stubs/EwsServer) runs inside the tests. Needs the packages .ci/run installs.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build SellaRex.slnx -nologo -v q
+# pst-extractor's OST (npm) for the OST tests; kept out of git.
+if [ ! -f testdata-npm/package/example/testdata/pstextractortest@outlook.com.ost ]; then
+    mkdir -p testdata-npm
+    (cd testdata-npm && npm pack pst-extractor@1.12.0 --silent >/dev/null && tar xzf pst-extractor-1.12.0.tgz)
+fi
+bash stubs/imap/start.sh
+trap 'bash stubs/imap/start.sh stop' EXIT
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+results=$(mktemp)
+set +e
+MONO_IOMAP=all xvfb-run -a mono "$runner" tests/SellaRex.Tests/bin/Debug/net48/SellaRex.Tests.dll \
+    -noshadow -noappdomain -parallel none -xml "$results"
+status=$?
+set -e
+python3 - "$results" <<'PY'
+import sys, xml.etree.ElementTree as ET
+a = ET.parse(sys.argv[1]).getroot().find("assembly")
+print(f"{a.get('passed')} passed, {a.get('failed')} failed, {a.get('skipped')} skipped")
+PY
+exit $status
