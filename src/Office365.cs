@@ -1336,7 +1336,7 @@ namespace SellaRex
                 {
                     FolderType = "IPF.Task";
                 }
-                else if ((FolderType.ToLower().Contains("notes")) || (FolderType.ToLower().Contains("note")))
+                else if ((FolderType.ToLower().Contains("notes")) || (FolderType.ToLower().Contains("stickynote")))
                 {
                     FolderType = "IPF.StickyNote";
                 }
