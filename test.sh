@@ -15,7 +15,7 @@ runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.cons
 results=$(mktemp)
 set +e
 MONO_IOMAP=all xvfb-run -a mono "$runner" tests/SellaRex.Tests/bin/Debug/net48/SellaRex.Tests.dll \
-    -noshadow -noappdomain -parallel none -xml "$results"
+    -noshadow -parallel none -xml "$results"
 status=$?
 set -e
 python3 - "$results" <<'PY'
