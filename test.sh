@@ -13,6 +13,8 @@ bash stubs/imap/start.sh
 trap 'bash stubs/imap/start.sh stop' EXIT
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 results=$(mktemp)
+# The sign-in tests write the settings file: keep it (and Mono's key store) out of the user's.
+export XDG_CONFIG_HOME=$(mktemp -d)
 set +e
 MONO_IOMAP=all xvfb-run -a mono "$runner" tests/SellaRex.Tests/bin/Debug/net48/SellaRex.Tests.dll \
     -noshadow -parallel none -xml "$results"

@@ -72,9 +72,9 @@ namespace SellaRex
             // 
             // labelFile
             // 
-            this.labelFile.Location = new System.Drawing.Point(120, 15);
+            this.labelFile.Location = new System.Drawing.Point(130, 15);
             this.labelFile.Name = "labelFile";
-            this.labelFile.Size = new System.Drawing.Size(330, 30);
+            this.labelFile.Size = new System.Drawing.Size(320, 30);
             // 
             // label2
             // 
@@ -86,9 +86,9 @@ namespace SellaRex
             // comboBoxMailbox
             // 
             this.comboBoxMailbox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxMailbox.Location = new System.Drawing.Point(120, 52);
+            this.comboBoxMailbox.Location = new System.Drawing.Point(130, 52);
             this.comboBoxMailbox.Name = "comboBoxMailbox";
-            this.comboBoxMailbox.Size = new System.Drawing.Size(330, 21);
+            this.comboBoxMailbox.Size = new System.Drawing.Size(320, 21);
             this.comboBoxMailbox.TabIndex = 0;
             // 
             // buttonOK

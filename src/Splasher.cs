@@ -18,14 +18,25 @@ namespace SellaRex
             {
                 return;
             }
-            splashThread = new Thread(() =>
+            using (ManualResetEvent painted = new ManualResetEvent(false))
             {
-                splash = (Form)Activator.CreateInstance(splashFormType);
-                Application.Run(splash);
-            });
-            splashThread.IsBackground = true;
-            splashThread.SetApartmentState(ApartmentState.STA);
-            splashThread.Start();
+                splashThread = new Thread(() =>
+                {
+                    splash = (Form)Activator.CreateInstance(splashFormType);
+                    splash.Shown += (sender, e) =>
+                    {
+                        splash.Refresh();
+                        painted.Set();
+                    };
+                    Application.Run(splash);
+                });
+                splashThread.IsBackground = true;
+                splashThread.SetApartmentState(ApartmentState.STA);
+                splashThread.Start();
+                // The caller goes on once the splash is painted: Mono's libgdiplus cannot measure
+                // or draw text on two threads at once.
+                painted.WaitOne();
+            }
         }
 
         public static void Close()
@@ -33,11 +44,6 @@ namespace SellaRex
             if (splashThread == null)
             {
                 return;
-            }
-            // The form may still be starting on its thread.
-            while (splash == null || !splash.IsHandleCreated)
-            {
-                Thread.Sleep(50);
             }
             splash.Invoke(new MethodInvoker(splash.Close));
             splashThread.Join();
