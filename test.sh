@@ -11,7 +11,7 @@ if [ ! -f testdata-npm/package/example/testdata/pstextractortest@outlook.com.ost
 fi
 bash stubs/imap/start.sh
 trap 'bash stubs/imap/start.sh stop' EXIT
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 results=$(mktemp)
 # The sign-in tests write the settings file: keep it (and Mono's key store) out of the user's.
 export XDG_CONFIG_HOME=$(mktemp -d)

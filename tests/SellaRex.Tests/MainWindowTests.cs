@@ -1,5 +1,6 @@
 // The start (splash, then the main window, which reads the folders of the files added) and the
 // folder trees of both migration screens.
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -8,6 +9,12 @@ namespace SellaRex.Tests
 {
     public class MainWindowTests
     {
+        public MainWindowTests()
+        {
+            Ui.ClearMessages();
+            Ui.OnDialog = null;
+        }
+
         [Fact]
         public void StartShowsTheSplashThenTheMainWindowWhichReadsAddedFiles()
         {
@@ -15,6 +22,8 @@ namespace SellaRex.Tests
             Ui.WaitFor(() => Application.OpenForms.OfType<frmSplash>().Any());
             Form1 main = Ui.Shown(new Form1());
             Ui.WaitFor(() => !Application.OpenForms.OfType<frmSplash>().Any());
+            Ui.Click(main, "buttonGMail_Click");
+            Assert.Equal(new[] { "Please add a PST or OST file first." }, Ui.Message());
 
             main.AddSourceFiles(new[] { Ui.SamplePst });
             sourceFileList file = main.sourceFileListData.Single();
@@ -23,6 +32,24 @@ namespace SellaRex.Tests
             Assert.Equal(3, work.folderInfo.ContentCount);
             Assert.Equal("IPF.Note", work.folderInfo.ContainerClass);
             Assert.Contains(Ui.SamplePst, Ui.Field<ListBox>(main, "listBoxFiles").Items.Cast<string>());
+            main.Close();
+        }
+
+        [Fact]
+        public void CancelClosesEachScreenAndNoImportOpensWithoutSignIn()
+        {
+            Form1 main = Ui.Shown(Ui.MainWindow(Ui.SamplePst));
+            List<Form> opened = new List<Form>();
+            Ui.OnDialog = form =>
+            {
+                opened.Add(form);
+                Ui.Click(form, form is LoginOffice365 ? "buttonDisconnect_Click" : "button2_Click");
+            };
+            Ui.Click(main, "buttonOffice365_Click");
+            Ui.Click(main, "buttonGMail_Click");
+            Ui.OnDialog = null;
+            Assert.Equal(new[] { typeof(LoginOffice365), typeof(GMailMigration) }, opened.Select(f => f.GetType()));
+            Assert.All(opened, f => Assert.False(f.Visible));
             main.Close();
         }
 
