@@ -53,11 +53,6 @@ namespace Microsoft.Exchange.WebServices.Data
             this.mailbox = mailbox;
         }
 
-        public FolderId(string uniqueId)
-        {
-            this.uniqueId = uniqueId;
-        }
-
         internal FolderId(string uniqueId, string changeKey)
         {
             this.uniqueId = uniqueId;

@@ -133,10 +133,7 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public void SetExtendedProperty(ExtendedPropertyDefinition definition, object value)
         {
-            string text = value is DateTime time ? Ews.Time(time)
-                : value is byte[] bytes ? Convert.ToBase64String(bytes)
-                : value is bool flag ? (flag ? "true" : "false")
-                : Convert.ToString(value, CultureInfo.InvariantCulture);
+            string text = value is DateTime time ? Ews.Time(time) : Convert.ToString(value, CultureInfo.InvariantCulture);
             extendedProperties[definition.Tag] = new XElement(Ews.T + "ExtendedProperty",
                 new XElement(Ews.T + "ExtendedFieldURI", new XAttribute("PropertyTag", "0x" + definition.Tag.ToString("x4")), new XAttribute("PropertyType", definition.MapiType.ToString())),
                 new XElement(Ews.T + "Value", text));
