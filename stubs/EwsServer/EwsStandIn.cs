@@ -3,12 +3,13 @@
 // in-memory mailboxes, checks Basic credentials, and prints one line for each folder and item saved.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
+using MimeKit;
 
 namespace EwsServer
 {
@@ -367,34 +368,17 @@ namespace EwsServer
             return tag.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(tag.Substring(2), 16) : int.Parse(tag);
         }
 
-        // The Subject header of base64 MIME content, with RFC 2047 encoded words decoded.
+        // The Subject header of base64 MIME content, decoded by MimeKit.
         private static string MimeSubject(string base64)
         {
             if (base64 == null)
             {
                 return null;
             }
-            string mime = Encoding.UTF8.GetString(Convert.FromBase64String(base64));
-            int end = mime.IndexOf("\r\n\r\n");
-            string headers = Regex.Replace(end < 0 ? mime : mime.Substring(0, end), "\r?\n[ \t]", " ");
-            Match subject = Regex.Match(headers, "^Subject:[ \t]*(.*?)\r?$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
-            if (!subject.Success)
+            using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(base64)))
             {
-                return null;
+                return MimeMessage.Load(stream).Subject;
             }
-            string joined = Regex.Replace(subject.Groups[1].Value, @"(\?=)\s+(=\?)", "$1$2");
-            return Regex.Replace(joined, @"=\?([^?]+)\?([BbQq])\?([^?]*)\?=", w =>
-            {
-                Encoding encoding = Encoding.GetEncoding(w.Groups[1].Value.Split('*')[0]);
-                string data = w.Groups[3].Value;
-                if (w.Groups[2].Value.ToUpperInvariant() == "B")
-                {
-                    return encoding.GetString(Convert.FromBase64String(data));
-                }
-                byte[] bytes = Regex.Matches(data.Replace('_', ' '), "=[0-9A-Fa-f]{2}|.").Cast<Match>()
-                    .Select(m => m.Value.Length == 3 ? Convert.ToByte(m.Value.Substring(1), 16) : (byte)m.Value[0]).ToArray();
-                return encoding.GetString(bytes);
-            });
         }
 
         private class EwsError : Exception
