@@ -18,7 +18,7 @@ Office 365 (EWS stand-in, its log: /tmp/sellarex-ews.log): http://127.0.0.1:$EWS
   choose Basic Authentication; sign in as admin@contoso.test / Admin365
   (mailboxes: admin@, sample@ and pstextractortest@contoso.test)
 IMAP (Dovecot): server 127.0.0.1, port $IMAP_PORT, security option None
-  accounts: test@example.com / secret, user2@example.com / secret2
+  accounts: test@example.com / secret, user2@example.com / secret2 (full@example.com / secret3: mailbox full)
 Source file to add: ../shared/testdata/sample.pst
 INFO
 if [ -z "${DISPLAY:-}" ]; then

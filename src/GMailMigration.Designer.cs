@@ -17,6 +17,10 @@ namespace SellaRex
             {
                 components.Dispose();
             }
+            if (disposing && (imapclientservices != null))
+            {
+                imapclientservices.Dispose();
+            }
             base.Dispose(disposing);
         }
 

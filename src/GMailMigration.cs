@@ -537,8 +537,9 @@ namespace SellaRex
         {
             try
             {
-                // The previous client reference is dropped here, and ConnectExchangeServer builds
-                // a new one from the current field values.
+                // The previous client and its connection are closed here, and
+                // ConnectExchangeServer builds a new one from the current field values.
+                imapclientservices.Dispose();
                 imapclientservices = null;
                 this.connecting_thread = ConnectExchangeServer(this.username, this.password, this.imap_server_name, this.security_option, this.imap_port);
             }
@@ -606,7 +607,7 @@ namespace SellaRex
 
                     folderInfoColl = imapclientservices.ListFolders();
 
-                    if (imap_server_name != "imap.gmail.com" || imap_server_name!= "imap-mail.outlook.com")
+                    if (imap_server_name != "imap.gmail.com" && imap_server_name!= "imap-mail.outlook.com")
                     {                      
                         if (folderInfoColl.Count > 0)
                         {
@@ -798,20 +799,22 @@ namespace SellaRex
                 message.Save(emlpath, SaveOptions.DefaultEml);
                 try
                 {
-                    // This appends to the folder currently selected on the client, not to the
-                    // CurrentFolder field. It relies on SelectFolder in LoadData having succeeded
-                    // for the folder being copied.
-                    imapclientservices.AppendMessage(imapclientservices.CurrentFolder.Name, emlpath);
-                    System.IO.File.Delete(emlpath);
+                    // This appends to the CurrentFolder resolved for the folder being copied,
+                    // whether or not SelectFolder in LoadData succeeded.
+                    imapclientservices.AppendMessage(CurrentFolder.Name, emlpath);
                 }
                 catch (Exception ex)
                 {
-
+                    failedItems++;
+                }
+                finally
+                {
+                    System.IO.File.Delete(emlpath);
                 }
             }
             catch (Exception ex)
             {
-
+                failedItems++;
             }      
         }
         public string GetFormNumber()
@@ -838,8 +841,8 @@ namespace SellaRex
                 while (true)
                 {
                     // prefixInbox is a field. Once a creation error sets it, this call and every
-                    // later call on this form nest the path under "Inbox\".
-                    if (prefixInbox == true)
+                    // later call on this form nest the path under "Inbox\", once.
+                    if (prefixInbox == true && !folderPath.StartsWith("Inbox\\"))
                     {
                         folderPath = "Inbox\\" + folderPath;
                     }
@@ -920,8 +923,8 @@ namespace SellaRex
         }
         /// <summary>
         /// This resolves the IMAP folder for one source folder. If creation fails or returns null,
-        /// it uses the folder named exactly "Inbox" from the listing taken at connect time. If that
-        /// listing has no such folder, the result is null.
+        /// it uses the Inbox (any case, as IMAP names it "INBOX") from the listing taken at connect
+        /// time. If that listing has no such folder, the result is null.
         /// </summary>
         private ImapFolderInfo InitFolderPathID(string folderpath, string folderType)
         {
@@ -933,7 +936,7 @@ namespace SellaRex
                 {
                     foreach (ImapFolderInfo f in folderInfoColl)
                     {
-                        if (f.Name == "Inbox")
+                        if (string.Equals(f.Name, "Inbox", StringComparison.OrdinalIgnoreCase))
                         {
                             folderInfo = f;
                             break;
@@ -947,7 +950,7 @@ namespace SellaRex
                 {
                     foreach (ImapFolderInfo f in folderInfoColl)
                     {
-                        if (f.Name == "Inbox")
+                        if (string.Equals(f.Name, "Inbox", StringComparison.OrdinalIgnoreCase))
                         {
                             folderInfo = f;
                             break;
@@ -982,6 +985,10 @@ namespace SellaRex
         /// Shared by every CreateFolder call on this form and never reset.
         /// </summary>
         bool prefixInbox = false;
+        /// <summary>
+        /// Messages of the current run that could not be read or appended.
+        /// </summary>
+        int failedItems = 0;
 
         public  void LoadData(object sender, DoWorkEventArgs doWorkEventArgs)
         {
@@ -992,6 +999,7 @@ namespace SellaRex
 
             if (sourceFileListData != null)
             {
+                failedItems = 0;
                 try
                 {
                     // LoadData runs on the BackgroundWorker's thread, so every control change goes
@@ -1167,7 +1175,7 @@ namespace SellaRex
                                                                    
                                                                 }                                                                   
                                                             }
-                                                            catch { }
+                                                            catch { failedItems++; }
                                                         }                                                        
                                                 }
                                             }
@@ -1185,7 +1193,9 @@ namespace SellaRex
                     }
                     // The controls are re-enabled and the completion message is shown after all
                     // files. Per-folder and per-message errors are caught inside the loop, so they
-                    // do not prevent this.
+                    // do not prevent this; messages that could not be saved are counted in it.
+                    string result = failedItems == 0 ? "Saving process has been completed successfully"
+                        : "Saving process has been completed, but " + failedItems + " message(s) could not be saved";
                     if (button2.InvokeRequired)
                     {
 
@@ -1200,8 +1210,8 @@ namespace SellaRex
                             button5.Text = "Completed";
                             Progresspanel6.Visible = false;
                             loadingCircle.Active = false;
-                            toolStripStatusL1.Text = "Saving process has been completed successfully";
-                            MessageBox.Show("Saving process has been completed successfully", pd.pd_title);
+                            toolStripStatusL1.Text = result;
+                            MessageBox.Show(result, pd.pd_title);
                         });
                     }
                     else
@@ -1215,11 +1225,27 @@ namespace SellaRex
                         button5.Text = "Completed";
                         Progresspanel6.Visible = false;
                         loadingCircle.Active = false;
-                        toolStripStatusL1.Text = "Saving process has been completed successfully";
-                        MessageBox.Show("Saving process has been completed successfully", pd.pd_title);
+                        toolStripStatusL1.Text = result;
+                        MessageBox.Show(result, pd.pd_title);
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    // A file that cannot be opened, or any other error, ends the run: the
+                    // controls come back and the error is shown.
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        button2.Enabled = true;
+                        treeView1.Enabled = true;
+                        groupBox1.Enabled = true;
+                        groupBox2.Enabled = true;
+                        groupBox3.Enabled = true;
+                        Progresspanel6.Visible = false;
+                        loadingCircle.Active = false;
+                        toolStripStatusL1.Text = "Saving process failed : " + ex.Message;
+                        MessageBox.Show("Saving process failed : " + ex.Message, pd.pd_title);
+                    });
+                }
             }
         }
         /// <summary>

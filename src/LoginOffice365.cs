@@ -249,6 +249,7 @@ namespace SellaRex
             catch (Exception ex)
             {
                 stop_login = true;
+                errormessage = ex.Message;
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
@@ -388,7 +389,7 @@ namespace SellaRex
                     if (MailBoxList.Count <= 1)
                     {
                         this.usertype = "User";
-                        MailBoxList.Add(office365username.Text);
+                        CheckMailbox(office365username.Text);
                     }
                     else
                     {
@@ -545,7 +546,7 @@ namespace SellaRex
                             if (MailBoxList.Count <= 1)
                             {
                                 this.usertype = "User";
-                                MailBoxList.Add(office365username.Text);
+                                CheckMailbox(username);
                             }
                             else
                             {
@@ -569,7 +570,7 @@ namespace SellaRex
                         if (MailBoxList.Count <= 1)
                         {
                             this.usertype = "User";
-                            MailBoxList.Add(office365username.Text);
+                            CheckMailbox(username);
                         }
                         else
                         {

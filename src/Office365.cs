@@ -30,6 +30,11 @@ namespace SellaRex
         /// Shared by every instance of the form; the static import methods build their items on it.
         /// </summary>
         public static ExchangeService exservices = new ExchangeService();
+        /// <summary>
+        /// Items of the current run that could not be read or saved; the static import methods
+        /// count theirs here too.
+        /// </summary>
+        static int failedItems = 0;
         ExchangeFolder CurrentFolder;
         ExchangeFolder ContactCurrentFolder;
         ExchangeFolder CalendarCurrentFolder;
@@ -740,11 +745,9 @@ namespace SellaRex
                         HomePA.CountryOrRegion = homeCountry;
                     }
                     var homeCountryCode = mc.PhysicalAddresses.HomeAddress.CountryCode;
-                    if (!string.IsNullOrEmpty(homeCountryCode))
+                    if (!string.IsNullOrEmpty(homeCountryCode) && string.IsNullOrEmpty(homeCountry))
                     {
-                        // The code is appended straight after the country text with no separator:
-                        // "India" and "IN" give "IndiaIN". With no country, the result is the code
-                        // alone.
+                        // The code stands in for the country only when there is no country text.
                         HomePA.CountryOrRegion += homeCountryCode;
                     }
                     var homePostalCode = mc.PhysicalAddresses.HomeAddress.PostalCode;
@@ -1042,7 +1045,7 @@ namespace SellaRex
                 }
                 catch (Exception)
                 {
-
+                    failedItems++;
                 }
             }
             catch (Exception ex)
@@ -1099,7 +1102,7 @@ namespace SellaRex
                 }
                 catch (Exception)
                 {
-
+                    failedItems++;
                 }
             }
             catch (Exception)
@@ -1137,7 +1140,7 @@ namespace SellaRex
                 }
                 catch (Exception)
                 {
-
+                    failedItems++;
                 }
             }
             catch (Exception)
@@ -1254,7 +1257,7 @@ namespace SellaRex
                 }
                 catch (Exception)
                 {
-
+                    failedItems++;
                 }
             }
             catch (Exception)
@@ -1303,8 +1306,9 @@ namespace SellaRex
         /// <summary>
         /// Resolves or creates the destination folder for a source path. It works in
         /// currentmailbox, or in exchange_client's own mailbox when currentmailbox is empty. Paths
-        /// naming contacts, calendar or tasks map to the well-known folder. Other paths are walked
-        /// segment by segment from the message folder root, and missing segments are created.
+        /// naming contacts, calendar or tasks map to the well-known folder when FolderType is of that
+        /// kind. Other paths are walked segment by segment from the message folder root, and
+        /// missing segments are created.
         /// Returns null on failure.
         /// </summary>
         private ExchangeFolder CreateFolder(string folderPath, String FolderType)
@@ -1368,10 +1372,10 @@ namespace SellaRex
 
 
 
-                // These tests are case-insensitive substrings of the whole path. A path such as
-                // "Inbox\Old Contacts" or "Projects\Task list" therefore goes to the well-known
-                // Contacts or Tasks folder, and no sub-folder is created for it.
-                if (folderPath.ToLower().Contains("contact"))
+                // These tests are case-insensitive substrings of the whole path, for folders of
+                // the matching type. A contacts folder "Old Contacts" therefore goes to the
+                // well-known Contacts folder; a mail folder "Inbox\Old Contacts" is created.
+                if (folderPath.ToLower().Contains("contact") && FolderType == "IPF.Contact")
                 {
 
                     if (!string.IsNullOrEmpty(currentmailbox))
@@ -1386,7 +1390,7 @@ namespace SellaRex
                         return ExchangeFolder;
                     }
                 }
-                else if (folderPath.ToLower().Contains("calendar"))
+                else if (folderPath.ToLower().Contains("calendar") && FolderType == "IPF.Appointment")
                 {
                     if (!string.IsNullOrEmpty(currentmailbox))
                     {
@@ -1400,7 +1404,7 @@ namespace SellaRex
                         return ExchangeFolder;
                     }
                 }
-                else if (folderPath.ToLower().Contains("task"))
+                else if (folderPath.ToLower().Contains("task") && FolderType == "IPF.Task")
                 {
                     if (!string.IsNullOrEmpty(currentmailbox))
                     {
@@ -1582,13 +1586,15 @@ namespace SellaRex
                 {
 
                     email.Save(folder);
-                    // The temp file is deleted only after a successful Save. A failed Save leaves
-                    // it in tempPath.
-                    File.Delete(filepath);
                 }
                 catch (Exception)
                 {
-
+                    failedItems++;
+                }
+                finally
+                {
+                    // The temp file is deleted whether or not the Save succeeded.
+                    File.Delete(filepath);
                 }
                 email = null;
             }
@@ -1627,6 +1633,7 @@ namespace SellaRex
             }
             if (sourceFileListData != null)
             {
+                failedItems = 0;
                 try
                 {
                     // LoadData runs on the BackgroundWorker thread, so every control change goes
@@ -1666,6 +1673,7 @@ namespace SellaRex
                         // so files are handled strictly one after another on this worker.
                         currentmailbox = sfl.Mailbox;
                         sfl.Status = "Running";
+                        int failedBefore = failedItems;
                         if (FolderList != null)
                         {
                             // pst and personalStorage are the same storage. The finally below
@@ -1837,7 +1845,7 @@ namespace SellaRex
                                                             }
                                                             catch (Exception)
                                                             {
-
+                                                                failedItems++;
                                                             }
                                                         }
 
@@ -1867,22 +1875,24 @@ namespace SellaRex
                                 }
                             }
                         }
-                        // A file is marked Completed once its folders have been walked, whatever
-                        // failed inside them.
+                        // A file is marked Completed once its folders have been walked, or
+                        // "Completed with errors" when some of its items could not be saved.
                         if (buttonImport.InvokeRequired)
                         {
                             this.buttonImport.Invoke(new MethodInvoker(() =>
                             {
-                                sfl.Status = "Completed";
+                                sfl.Status = failedItems == failedBefore ? "Completed" : "Completed with errors";
                                 objectListView1.RefreshObject(sfl);
                             }));
                         }
                         else
                         {
-                            sfl.Status = "Completed";
+                            sfl.Status = failedItems == failedBefore ? "Completed" : "Completed with errors";
                             objectListView1.RefreshObject(sfl);
                         }
                     }
+                    string result = failedItems == 0 ? "Saving process has been completed successfully"
+                        : "Saving process has been completed, but " + failedItems + " item(s) could not be saved";
                     if (buttonImport.InvokeRequired)
                     {
                         this.buttonImport.Invoke(new MethodInvoker(() =>
@@ -1898,8 +1908,8 @@ namespace SellaRex
                             this.button5.Text = "Completed";
                             Progresspanel6.Visible = false;
                             loadingCircle.Active = false;
-                            label6.Text = "Saving process has been completed successfully";
-                            MessageBox.Show("Saving process has been completed successfully", pd.pd_title);
+                            label6.Text = result;
+                            MessageBox.Show(result, pd.pd_title);
                         }));
                     }
                     else
@@ -1913,13 +1923,26 @@ namespace SellaRex
                         this.button5.Text = "Completed";
                         Progresspanel6.Visible = false;
                         loadingCircle.Active = false;
-                        label6.Text = "Saving process has been completed successfully";
-                        MessageBox.Show("Saving process has been completed successfully", pd.pd_title);
+                        label6.Text = result;
+                        MessageBox.Show(result, pd.pd_title);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    // A file that cannot be opened, or any other error, ends the run: the
+                    // controls come back and the error is shown.
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        buttonImport.Enabled = true;
+                        treeView1.Enabled = true;
+                        groupBox1.Enabled = true;
+                        groupBox2.Enabled = true;
+                        groupBox3.Enabled = true;
+                        Progresspanel6.Visible = false;
+                        loadingCircle.Active = false;
+                        label6.Text = "Saving process failed : " + ex.Message;
+                        MessageBox.Show("Saving process failed : " + ex.Message, pd.pd_title);
+                    }));
                 }
             }
         }

@@ -8,7 +8,7 @@ using MimeKit;
 
 namespace Aspose.Email.Clients.Imap
 {
-    public class ImapClient
+    public class ImapClient : IDisposable
     {
         private MailKit.Net.Imap.ImapClient client;
 
@@ -101,6 +101,15 @@ namespace Aspose.Email.Clients.Imap
         public void SubscribeFolder(string folderName)
         {
             Client.GetFolder(folderName).Subscribe();
+        }
+
+        public void Dispose()
+        {
+            if (client != null)
+            {
+                client.Dispose();
+                client = null;
+            }
         }
 
         public void AppendMessage(string folderName, string emlPath)

@@ -1,6 +1,7 @@
 // IMAP (GMail) migration against Dovecot on 127.0.0.1 (stubs/imap, started by test.sh): sign-in,
 // upload, and the rules the upload rests on. What arrived is read back with MailKit.
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MailKit;
@@ -19,9 +20,9 @@ namespace SellaRex.Tests
             Ui.OnDialog = null;
         }
 
-        private static GMailMigration Screen(string user, string password, string security = "None")
+        private static GMailMigration Screen(string user, string password, string security = "None", string file = null)
         {
-            Form1 main = Ui.MainWindow(Ui.SamplePst);
+            Form1 main = Ui.MainWindow(file ?? Ui.SamplePst);
             GMailMigration gmail = Ui.Shown(new GMailMigration
             {
                 sourceFileListData = main.sourceFileListData,
@@ -37,12 +38,20 @@ namespace SellaRex.Tests
             return gmail;
         }
 
-        private static void Upload(GMailMigration gmail)
+        private static void Upload(GMailMigration gmail, string result = "Saving process has been completed successfully")
         {
             Ui.Click(gmail, "button1_Click");
             Assert.Equal("Connected", Ui.Field<Label>(gmail, "lbl365Connect").Text);
             Ui.Click(gmail, "button3_Click");
-            Ui.WaitFor(() => Ui.Message().Contains("Saving process has been completed successfully"), 300);
+            Ui.WaitFor(() => Ui.Message().Length > 0, 300);
+            Assert.StartsWith(result, Ui.Message().Single());
+        }
+
+        private static void CheckOnlyWork(GMailMigration gmail)
+        {
+            TreeView tree = Ui.Field<TreeView>(gmail, "treeView1");
+            tree.Nodes[0].Checked = false;
+            Ui.AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
         }
 
         private static ImapClient Read(string user, string password)
@@ -128,9 +137,7 @@ namespace SellaRex.Tests
         public void UploadLeavesOutUncheckedFoldersAndMailOutsideTheDates()
         {
             GMailMigration gmail = Screen("user2@example.com", "secret2");
-            TreeView tree = Ui.Field<TreeView>(gmail, "treeView1");
-            tree.Nodes[0].Checked = false;
-            Ui.AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
+            CheckOnlyWork(gmail);
             Ui.Field<CheckBox>(gmail, "checkBox1").Checked = true;
             // Both ends are left out: these are the delivery times of the first and the last message.
             Ui.Field<DateTimePicker>(gmail, "dateTimePicker1").Value = new DateTime(2020, 1, 10, 9, 0, 0);
@@ -140,6 +147,44 @@ namespace SellaRex.Tests
             {
                 Assert.Equal(new[] { "Team lunch" }, Messages(client, "INBOX", "Work").Select(m => m.Subject));
                 Assert.DoesNotContain(client.GetFolders(client.PersonalNamespaces[0]), f => f.Name == "Contacts" || f.Name == "Personal");
+            }
+            gmail.Close();
+        }
+
+        [Fact]
+        public void UploadToAMailboxThatRefusesMailSaysHowManyMessagesWereNotSaved()
+        {
+            // full@example.com has a 1-byte quota (stubs/imap/users).
+            GMailMigration gmail = Screen("full@example.com", "secret3");
+            CheckOnlyWork(gmail);
+            Upload(gmail, "Saving process has been completed, but 3 message(s) could not be saved");
+            gmail.Close();
+        }
+
+        [Fact]
+        public void UploadOfAFileThatCanNoLongerBeOpenedShowsTheErrorAndGivesTheControlsBack()
+        {
+            string moved = Path.Combine(Path.GetTempPath(), "moved.pst");
+            File.Copy(Ui.SamplePst, moved, true);
+            GMailMigration gmail = Screen("test@example.com", "secret", file: moved);
+            File.Delete(moved);
+            Upload(gmail, "Saving process failed : Unable to open " + moved);
+            Assert.True(Ui.Field<Button>(gmail, "button2").Enabled);
+            Assert.True(Ui.Field<TreeView>(gmail, "treeView1").Enabled);
+            gmail.Close();
+        }
+
+        [Fact]
+        public void AFolderNameTheServerRefusesIsTriedUnderInboxOnceThenItsMailGoesToInbox()
+        {
+            // Dovecot refuses "Later..." at every level: its "." is the hierarchy separator.
+            GMailMigration gmail = Screen("test@example.com", "secret");
+            Ui.Click(gmail, "button1_Click");
+            var folder = (Aspose.Email.Clients.Imap.ImapFolderInfo)Ui.Call(gmail, "InitFolderPathID", "Later...", "IPF.Note");
+            Assert.Equal("INBOX", folder.Name);
+            using (ImapClient client = Read("test@example.com", "secret"))
+            {
+                Assert.DoesNotContain(client.GetFolders(client.PersonalNamespaces[0]), f => f.Name == "Inbox");
             }
             gmail.Close();
         }

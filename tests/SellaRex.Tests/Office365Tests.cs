@@ -38,6 +38,34 @@ namespace SellaRex.Tests
             return login;
         }
 
+        /// <summary>The import screen for one file, after an administrator's sign-in, with only Inbox\Work checked.</summary>
+        private static Office365 ImportScreen(string file)
+        {
+            LoginOffice365 login = SignIn("admin@contoso.test", "Admin365");
+            Form1 main = Ui.MainWindow(file);
+            Office365 office365 = Ui.Shown(new Office365
+            {
+                sourceFileListData = main.sourceFileListData,
+                MailBoxList = login.MailBoxList,
+                defaultusername = login.username,
+                exchange_client = login.exchange_client,
+                pd = main.pd,
+                SoftwareAs = main.SoftwareAs,
+                tempPath = main.tempPath
+            });
+            TreeView tree = Ui.Field<TreeView>(office365, "treeView1");
+            tree.Nodes[0].Checked = false;
+            Ui.AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
+            return office365;
+        }
+
+        private static string Import(Office365 office365)
+        {
+            Ui.Click(office365, "button3_Click");
+            Ui.WaitFor(() => Ui.Message().Length > 0);
+            return Ui.Message().Single();
+        }
+
         private static string Value(StoredItem item, string name)
         {
             return item.Xml.Descendants().First(e => e.Name.LocalName == name).Value;
@@ -93,6 +121,10 @@ namespace SellaRex.Tests
             Ui.WaitFor(() => Ui.Message().Length > 0);
             Assert.Contains("401", Ui.Message()[0]);
             Assert.False(login.connecting_thread);
+            Assert.Contains("401", Ui.Field<Label>(login, "prstatus").Text);
+            // A 401 falls back to modern sign-in, which MSAL refuses here (placeholder client id);
+            // buttonConnect_Click starts it from two places, so two refusals come.
+            Ui.WaitFor(() => Ui.Message().Count(m => m.StartsWith("Error acquiring access token: ")) == 2, 60);
             login.Close();
         }
 
@@ -193,20 +225,43 @@ namespace SellaRex.Tests
             main.Close();
         }
 
+        [Fact]
+        public void ImportOfAFileThatCanNoLongerBeOpenedShowsTheErrorAndGivesTheControlsBack()
+        {
+            string moved = Path.Combine(Path.GetTempPath(), "sample@contoso.test.pst");
+            File.Copy(Ui.SamplePst, moved, true);
+            Office365 office365 = ImportScreen(moved);
+            File.Delete(moved);
+            Assert.StartsWith("Saving process failed : Unable to open " + moved, Import(office365));
+            Assert.True(Ui.Field<Button>(office365, "buttonImport").Enabled);
+            Assert.True(Ui.Field<TreeView>(office365, "treeView1").Enabled);
+            office365.Close();
+        }
+
+        [Fact]
+        public void ImportIntoAMailboxTheServerRefusesMarksTheFileAndSaysHowManyItemsWereNotSaved()
+        {
+            Office365 office365 = ImportScreen(Ui.SamplePst);
+            office365.sourceFileListData[0].Mailbox = "gone@contoso.test";
+            Assert.Equal("Saving process has been completed, but 3 item(s) could not be saved", Import(office365));
+            Assert.Equal("Completed with errors", office365.sourceFileListData[0].Status);
+            office365.Close();
+        }
+
         [Theory]
-        [InlineData("Inbox\\Old Contacts", true, "Contacts")]
-        [InlineData("Projects\\Task list", true, "Tasks")]
-        [InlineData("Meetings\\Calendar 2024", true, "Calendar")]
-        [InlineData("Archive\\2024\\Q1", true, "Archive\\2024\\Q1")]
-        [InlineData("Root - Mailbox\\IPM_SUBTREE\\Inbox\\Rooted", true, "Inbox\\Rooted")]
-        [InlineData("Root - Mailbox\\IPM_SUBTREE\\Inbox\\Kept", false, "Root - Mailbox\\IPM_SUBTREE\\Inbox\\Kept")]
-        public void CreateFolderFindsOrCreatesTheDestinationByPath(string path, bool migrateToRoot, string stored)
+        [InlineData("Inbox\\Old Contacts", "IPF.Note", true, "Inbox\\Old Contacts")]
+        [InlineData("Projects\\Task list", "IPF.Task", true, "Tasks")]
+        [InlineData("Meetings\\Calendar 2024", "IPF.Appointment", true, "Calendar")]
+        [InlineData("Archive\\2024\\Q1", "", true, "Archive\\2024\\Q1")]
+        [InlineData("Root - Mailbox\\IPM_SUBTREE\\Inbox\\Rooted", "", true, "Inbox\\Rooted")]
+        [InlineData("Root - Mailbox\\IPM_SUBTREE\\Inbox\\Kept", "", false, "Root - Mailbox\\IPM_SUBTREE\\Inbox\\Kept")]
+        public void CreateFolderFindsOrCreatesTheDestinationByPath(string path, string type, bool migrateToRoot, string stored)
         {
             LoginOffice365 login = SignIn("admin@contoso.test", "Admin365");
             Office365 office365 = new Office365 { exchange_client = login.exchange_client };
             Ui.SetField(office365, "currentmailbox", "admin@contoso.test");
             Ui.SetField(office365, "migrate_to_root", migrateToRoot);
-            var folder = (Microsoft.Exchange.WebServices.Data.Folder)Ui.Call(office365, "CreateFolder", path, "");
+            var folder = (Microsoft.Exchange.WebServices.Data.Folder)Ui.Call(office365, "CreateFolder", path, type);
             Assert.Equal(stored.Split('\\').Last(), folder.DisplayName);
             Assert.Single(Ui.Ews.Folders("admin@contoso.test"), f => f.Path == stored);
         }
