@@ -47,13 +47,6 @@ namespace SellaRex.Tests
             Assert.StartsWith(result, Ui.Message().Single());
         }
 
-        private static void CheckOnlyWork(GMailMigration gmail)
-        {
-            TreeView tree = Ui.Field<TreeView>(gmail, "treeView1");
-            tree.Nodes[0].Checked = false;
-            Ui.AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
-        }
-
         private static ImapClient Read(string user, string password)
         {
             ImapClient client = new ImapClient();
@@ -137,7 +130,7 @@ namespace SellaRex.Tests
         public void UploadLeavesOutUncheckedFoldersAndMailOutsideTheDates()
         {
             GMailMigration gmail = Screen("user2@example.com", "secret2");
-            CheckOnlyWork(gmail);
+            Ui.CheckOnlyWork(gmail);
             Ui.Field<CheckBox>(gmail, "checkBox1").Checked = true;
             // Both ends are left out: these are the delivery times of the first and the last message.
             Ui.Field<DateTimePicker>(gmail, "dateTimePicker1").Value = new DateTime(2020, 1, 10, 9, 0, 0);
@@ -156,7 +149,7 @@ namespace SellaRex.Tests
         {
             // full@example.com has a 1-byte quota (stubs/imap/users).
             GMailMigration gmail = Screen("full@example.com", "secret3");
-            CheckOnlyWork(gmail);
+            Ui.CheckOnlyWork(gmail);
             Upload(gmail, "Saving process has been completed, but 3 message(s) could not be saved");
             gmail.Close();
         }

@@ -53,9 +53,7 @@ namespace SellaRex.Tests
                 SoftwareAs = main.SoftwareAs,
                 tempPath = main.tempPath
             });
-            TreeView tree = Ui.Field<TreeView>(office365, "treeView1");
-            tree.Nodes[0].Checked = false;
-            Ui.AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
+            Ui.CheckOnlyWork(office365);
             return office365;
         }
 

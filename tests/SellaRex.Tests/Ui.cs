@@ -166,6 +166,14 @@ namespace SellaRex.Tests
             return form;
         }
 
+        /// <summary>Leaves only sample.pst's Inbox\Work checked in a migration screen's folder tree.</summary>
+        public static void CheckOnlyWork(Form screen)
+        {
+            TreeView tree = Field<TreeView>(screen, "treeView1");
+            tree.Nodes[0].Checked = false;
+            AllNodes(tree.Nodes).Single(n => n.Text == "Work").Checked = true;
+        }
+
         public static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
