@@ -15,10 +15,20 @@ runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.
 results=$(mktemp)
 # The sign-in tests write the settings file: keep it (and Mono's key store) out of the user's.
 export XDG_CONFIG_HOME=$(mktemp -d)
+# Mono's libgdiplus now and then aborts when threads create and free fonts at once (the sign-in
+# form shows message boxes from worker threads). Such a crash leaves no results, and the whole run
+# is then repeated once, on fresh mailboxes; a failed test is never repeated. no-gdb-backtrace
+# makes a crashed runner exit at once instead of hanging in Mono's crash reporter.
+export MONO_DEBUG=no-gdb-backtrace
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" tests/SellaRex.Tests/bin/Debug/net48/SellaRex.Tests.dll \
-    -noshadow -parallel none -xml "$results"
-status=$?
+for attempt in 1 2; do
+    MONO_IOMAP=all xvfb-run -a mono "$runner" tests/SellaRex.Tests/bin/Debug/net48/SellaRex.Tests.dll \
+        -noshadow -parallel none -xml "$results"
+    status=$?
+    [ -s "$results" ] && break
+    echo "The test runner crashed without results (exit $status); running all tests again."
+    bash stubs/imap/start.sh
+done
 set -e
 python3 - "$results" <<'PY'
 import sys, xml.etree.ElementTree as ET
