@@ -9,7 +9,7 @@ using System.Net.Mail;
 using System.Windows.Forms;
 using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
-using Welbelix;
+using BrightIdeasSoftware;
 using MRG.Controls.UI;
 using Microsoft.Exchange.WebServices.Data;
 using ExchangeFolder = Microsoft.Exchange.WebServices.Data.Folder;

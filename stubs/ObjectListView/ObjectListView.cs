@@ -1,13 +1,13 @@
-// A stand-in for the ObjectListView control library (namespace Welbelix), which no package
-// registry serves. It holds only what SellaRex uses: a ListView whose rows are model objects and
-// whose cells show a named property of each object.
+// A stand-in for the ObjectListView control library (namespace BrightIdeasSoftware), which no
+// package registry serves. It holds only what SellaRex uses: a ListView whose rows are model
+// objects and whose cells show a named property of each object.
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Welbelix
+namespace BrightIdeasSoftware
 {
     /// <summary>A ListView whose rows are model objects; each OLVColumn shows one property.</summary>
     public class ObjectListView : ListView, ISupportInitialize

@@ -160,7 +160,7 @@ namespace SellaRex.Tests
                 Ui.Field<ComboBox>(mapping, "comboBoxMailbox").SelectedItem = "sample@contoso.test";
                 Ui.Click(mapping, "buttonOK_Click");
             };
-            Welbelix.FastObjectListView list = Ui.Field<Welbelix.FastObjectListView>(office365, "objectListView1");
+            BrightIdeasSoftware.FastObjectListView list = Ui.Field<BrightIdeasSoftware.FastObjectListView>(office365, "objectListView1");
             list.Items[1].Selected = true;
             Ui.Click(office365, "objectListView1_Click");
             Assert.Equal("sample@contoso.test", files[1].Mailbox);
