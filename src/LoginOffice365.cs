@@ -141,8 +141,8 @@ namespace SellaRex
             connecting_thread = false;
             errormessage = "";
 
-            Thread m1 = new Thread(new ThreadStart(ConnectOffice365));
-            m1.Start();
+            Thread connectThread = new Thread(new ThreadStart(ConnectOffice365));
+            connectThread.Start();
 
             while (connecting_thread == false)
             {
@@ -237,8 +237,6 @@ namespace SellaRex
                 exchange_client.Credentials = new WebCredentials(username, password);
                 exchange_client.Url = new System.Uri(ConfigurationManager.AppSettings["EwsUrl"]);
                 
-                Mailbox mb1 = new Mailbox(username);
-
                 FolderView folderView = new FolderView(int.MaxValue);
                 exchange_client.FindFolders(WellKnownFolderName.MsgFolderRoot, folderView);
                 connecting_thread = true;
@@ -313,7 +311,7 @@ namespace SellaRex
                 MailBoxList.Add(mailbox);
             }
         }
-        private List<string> AsposeRetriveExchangeMailBoxList()
+        private List<string> RetrieveExchangeMailBoxList()
         {
             try
             {
@@ -321,11 +319,11 @@ namespace SellaRex
 
                 PropertySet nsPropertySet = new PropertySet(BasePropertySet.FirstClassProperties);
 
-               foreach(NameResolution mailbx in exchange_client.ResolveName("SMTP:", ResolveNameSearchLocation.DirectoryOnly, true, nsPropertySet) )
+               foreach(NameResolution resolution in exchange_client.ResolveName("SMTP:", ResolveNameSearchLocation.DirectoryOnly, true, nsPropertySet) )
                 {
-                    if (mailbx.Contact.Alias != null)
+                    if (resolution.Contact.Alias != null)
                     {
-                        string email = mailbx.Mailbox.Address;
+                        string email = resolution.Mailbox.Address;
                         
                         CheckMailbox(email);
 
@@ -383,9 +381,8 @@ namespace SellaRex
 
                 if (connecting_thread)
                 {
-                    string service_type = string.Empty;
                     this.prstatus.Text = "Please wait... Loading Mailbox List";
-                    MailBoxList = AsposeRetriveExchangeMailBoxList();
+                    MailBoxList = RetrieveExchangeMailBoxList();
                     if (MailBoxList.Count <= 1)
                     {
                         this.usertype = "User";
@@ -488,7 +485,7 @@ namespace SellaRex
                             authResult = await this._office365_interface.RefreshAccessToken(authResult, this._access_paramiter);
 
                         }
-                        var accounts = await pca.GetAccountsAsync();
+                        await pca.GetAccountsAsync();
 
                     }
                     catch (MsalException ex)
@@ -505,7 +502,6 @@ namespace SellaRex
                             exchange_client.Url = new System.Uri(ConfigurationManager.AppSettings["EwsUrl"]);
                             exchange_client.Credentials = new OAuthCredentials(authResult.AccessToken);
                             exchange_client.HttpHeaders.Add("X-AnchorMailbox", authResult.Account.Username);
-                            Mailbox mb1 = new Mailbox(authResult.Account.Username);
                             username = authResult.Account.Username;
                             FolderView folderView = new FolderView(int.MaxValue);
                             exchange_client.FindFolders(WellKnownFolderName.MsgFolderRoot, folderView);
@@ -540,9 +536,8 @@ namespace SellaRex
                     {
                         this.progressBar1.Invoke((MethodInvoker)delegate ()
                         {
-                            string service_type = string.Empty;
                             this.prstatus.Text = "Please wait... Loading Mailbox List";
-                            MailBoxList = AsposeRetriveExchangeMailBoxList();
+                            MailBoxList = RetrieveExchangeMailBoxList();
                             if (MailBoxList.Count <= 1)
                             {
                                 this.usertype = "User";
@@ -564,9 +559,8 @@ namespace SellaRex
                     }
                     else
                     {
-                        string service_type = string.Empty;
                         this.prstatus.Text = "Please wait... Loading Mailbox List";
-                        MailBoxList = AsposeRetriveExchangeMailBoxList();
+                        MailBoxList = RetrieveExchangeMailBoxList();
                         if (MailBoxList.Count <= 1)
                         {
                             this.usertype = "User";
