@@ -506,13 +506,13 @@ namespace SellaRex
         /// ConnectGMailMigration reads on the worker thread. Both flags are reset before the thread
         /// starts, so the wait loop below cannot exit on a previous attempt's result.
         /// </summary>
-        private void ConnecttoIMAPServer(string username1, string password1, string secuirty_type, string servername, string sport)
+        private void ConnecttoIMAPServer(string username1, string password1, string secuirty_type, string servername, string port)
         {
             username = username1;
             password = password1;
             security_option = secuirty_type;
             imap_server_name = servername;
-            imap_port = sport;
+            imap_port = port;
             connecting_thread = false;
             errormessage = "";
             Thread thr = new Thread(new ThreadStart(ConnectGMailMigration));
@@ -538,16 +538,16 @@ namespace SellaRex
             try
             {
                 // The previous client and its connection are closed here, and
-                // ConnectExchangeServer builds a new one from the current field values.
+                // ConnectImapClient builds a new one from the current field values.
                 imapclientservices.Dispose();
                 imapclientservices = null;
-                this.connecting_thread = ConnectExchangeServer(this.username, this.password, this.imap_server_name, this.security_option, this.imap_port);
+                this.connecting_thread = ConnectImapClient(this.username, this.password, this.imap_server_name, this.security_option, this.imap_port);
             }
             catch
             {
             }
         }
-        private bool ConnectExchangeServer(string username, string password, string imap_server_name, string secuirty_type, string imap_port)
+        private bool ConnectImapClient(string username, string password, string imap_server_name, string secuirty_type, string imap_port)
         {           
             connecting_thread = false;
 
@@ -744,14 +744,14 @@ namespace SellaRex
         /// This pushes the state down to every descendant. Setting Checked in code raises
         /// AfterCheck for each child as well, so the handler runs again at every level below.
         /// </summary>
-        private bool HasCheckedChildNodes(TreeNode node, bool ischecked)
+        private bool SetChildNodesChecked(TreeNode node, bool ischecked)
         {
             if (node.Nodes.Count == 0) return false;
 
             foreach (TreeNode child in node.Nodes)
             {
                 child.Checked = ischecked;
-                if (HasCheckedChildNodes(child, ischecked))
+                if (SetChildNodesChecked(child, ischecked))
                     return true;
             }
             return false;
@@ -1054,7 +1054,7 @@ namespace SellaRex
                                         {
                                             byte[] entryId = clsFolder.folderInfo.EntryId;
                                             FolderInfo finfo = personalStorage.GetFolderById(entryId);
-                                            string FolderDestinationPath = finfo.RetrieveFullPath().ToString();
+                                            string FolderDestinationPath = finfo.RetrieveFullPath();
                                             // This removes the store's root name so the IMAP path
                                             // starts at the first real folder. Example: "Top of
                                             // Personal Folders\Inbox\Work" becomes "Inbox\Work".
@@ -1100,13 +1100,13 @@ namespace SellaRex
                                                         // Count. For example, 12 messages give Maximum 13
                                                         // and a final Value of 12.
                                                         progressBar1.Maximum = messageInfoCollection.Count + 1;
-                                                        toolStripStatusL1.Text = "Extracting Folder: ( " + finfo.RetrieveFullPath().ToString() + " )";
+                                                        toolStripStatusL1.Text = "Extracting Folder: ( " + finfo.RetrieveFullPath() + " )";
                                                     });
                                                 }
                                                 else
                                                 {
                                                     progressBar1.Maximum = messageInfoCollection.Count + 1;
-                                                  toolStripStatusL1.Text = "Extracting Folder: ( " + finfo.RetrieveFullPath().ToString() + " )";
+                                                  toolStripStatusL1.Text = "Extracting Folder: ( " + finfo.RetrieveFullPath() + " )";
                                                 }
 
                                                 if (messageInfoCollection.Count > 0)
@@ -1162,7 +1162,7 @@ namespace SellaRex
                                                                         progressBar1.Value = i;
                                                                         if (message.Subject != null)
                                                                         {
-                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                            toolStripStatusL1.Text = "Saving Message " + i + "/" + counter + ": ( " + message.Subject + " )";
                                                                         }
                                                                     });
                                                                 }
@@ -1170,7 +1170,7 @@ namespace SellaRex
                                                                 {
                                                                     if (message.Subject != null)
                                                                     {
-                                                                        toolStripStatusL1.Text = "Saving Message " + i.ToString() + "/" + counter.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                        toolStripStatusL1.Text = "Saving Message " + i + "/" + counter + ": ( " + message.Subject + " )";
                                                                     }
                                                                    
                                                                 }                                                                   
@@ -1255,11 +1255,11 @@ namespace SellaRex
         {
             if (e.Node.Checked)
             {
-                HasCheckedChildNodes(e.Node, true);
+                SetChildNodesChecked(e.Node, true);
             }
             else
             {
-                HasCheckedChildNodes(e.Node, false);
+                SetChildNodesChecked(e.Node, false);
             }
         }
 

@@ -569,13 +569,13 @@ namespace SellaRex
         /// and a parent returns true only when a child did. So the loop never exits early and the
         /// whole subtree is updated.
         /// </summary>
-        private bool HasCheckedChildNodes(TreeNode node, bool ischecked)
+        private bool SetChildNodesChecked(TreeNode node, bool ischecked)
         {
             if (node.Nodes.Count == 0) return false;
             foreach (TreeNode childNode in node.Nodes)
             {
                 childNode.Checked = ischecked;
-                if (HasCheckedChildNodes(childNode, ischecked)) return true;
+                if (SetChildNodesChecked(childNode, ischecked)) return true;
             }
             return false;
         }
@@ -1956,11 +1956,11 @@ namespace SellaRex
         {
             if (e.Node.Checked)
             {
-                HasCheckedChildNodes(e.Node, true);
+                SetChildNodesChecked(e.Node, true);
             }
             else
             {
-                HasCheckedChildNodes(e.Node, false);
+                SetChildNodesChecked(e.Node, false);
             }
         }
 
