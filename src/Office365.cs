@@ -14,7 +14,6 @@ using MRG.Controls.UI;
 using Microsoft.Exchange.WebServices.Data;
 using ExchangeFolder = Microsoft.Exchange.WebServices.Data.Folder;
 using ExchangeTask = Microsoft.Exchange.WebServices.Data.Task;
-using ExchangeMapiTask = Aspose.Email.Mapi.MapiTask;
 
 namespace SellaRex
 {
@@ -66,7 +65,7 @@ namespace SellaRex
         public Product pd { get; set; }
         public string Plan { get; set; }
         public string tempPath { get; set; }
-        private Mapping szFrmMapping = null;
+        private Mapping mappingForm = null;
         Aspose.Email.Storage.Pst.PersonalStorage personalStorage;
         public List<sourceFileList> sourceFileListData { get; set; }
         #endregion
@@ -253,7 +252,7 @@ namespace SellaRex
                 // Overwrites the FolderList property for each file; LoadData overwrites it again
                 // during import.
                 FolderList = item.FolderList;
-                char REMOVE_CHAR = '\\';
+                char PATH_SEPARATOR = '\\';
                 if (FolderList != null)
                 {
                     foreach (var sourceFile in FolderList)
@@ -268,11 +267,11 @@ namespace SellaRex
                                 // Replace removes every occurrence of the file path text, not only
                                 // a leading one.
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         // Searching all children keeps keys unique within one
                                         // file. Separate files have separate roots, so equal
@@ -316,11 +315,11 @@ namespace SellaRex
                             if (fullpath != null && (sourceFile.folderInfo.ContainerClass.ToLower().Contains("contact")))
                             {
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         TreeNode[] ts = FileNode.Nodes.Find(node, true);
                                         if (ts.Length == 0)
@@ -354,11 +353,11 @@ namespace SellaRex
                             if (fullpath != null && (sourceFile.folderInfo.ContainerClass.ToLower().Contains("appointment")))
                             {
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         TreeNode[] ts = FileNode.Nodes.Find(node, true);
                                         if (ts.Length == 0)
@@ -392,11 +391,11 @@ namespace SellaRex
                             if (fullpath != null && (sourceFile.folderInfo.ContainerClass.ToLower().Contains("stickynote")))
                             {
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         TreeNode[] ts = FileNode.Nodes.Find(node, true);
                                         if (ts.Length == 0)
@@ -429,11 +428,11 @@ namespace SellaRex
                             if (fullpath != null && (sourceFile.folderInfo.ContainerClass.ToLower().Contains("task")))
                             {
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         TreeNode[] ts = FileNode.Nodes.Find(node, true);
                                         if (ts.Length == 0)
@@ -467,11 +466,11 @@ namespace SellaRex
                             if (fullpath != null && (sourceFile.folderInfo.ContainerClass.ToLower().Contains("journal")))
                             {
                                 fullpath = fullpath.Replace(FileNode.Text, "");
-                                foreach (var n in fullpath.Split(REMOVE_CHAR))
+                                foreach (var n in fullpath.Split(PATH_SEPARATOR))
                                 {
                                     if (n != "")
                                     {
-                                        node = node + n + REMOVE_CHAR;
+                                        node = node + n + PATH_SEPARATOR;
                                         imgindex = GetImageIndex(n, sourceFile.folderInfo.ContainerClass);
                                         TreeNode[] ts = FileNode.Nodes.Find(node, true);
                                         if (ts.Length == 0)
@@ -652,10 +651,9 @@ namespace SellaRex
 
                 Microsoft.Exchange.WebServices.Data.Contact ExchangeContact = new Microsoft.Exchange.WebServices.Data.Contact(exservices);
 
-                MapiContact mc = new MapiContact();
                 // The cast throws for a message that does not convert to a MapiContact. That
                 // reaches the outer catch, which shows the error, and no contact is saved.
-                mc = (MapiContact)message.ToMapiMessageItem();
+                MapiContact mc = (MapiContact)message.ToMapiMessageItem();
                 var displayname = mc.NameInfo.DisplayName;
                 if (!string.IsNullOrEmpty(displayname))
                 {
@@ -1118,14 +1116,14 @@ namespace SellaRex
             try
             {
 
-                Microsoft.Exchange.WebServices.Data.EmailMessage ExchangeAppointment = new Microsoft.Exchange.WebServices.Data.EmailMessage(exservices);
+                Microsoft.Exchange.WebServices.Data.EmailMessage ExchangeNote = new Microsoft.Exchange.WebServices.Data.EmailMessage(exservices);
 
 
                 try
                 {
-                    ExchangeAppointment.Body = new MessageBody(BodyType.Text, message.Body);
-                    ExchangeAppointment.ItemClass = "IPM.StickyNote";
-                    ExchangeAppointment.Subject = message.Subject;
+                    ExchangeNote.Body = new MessageBody(BodyType.Text, message.Body);
+                    ExchangeNote.ItemClass = "IPM.StickyNote";
+                    ExchangeNote.Subject = message.Subject;
 
 
                 }
@@ -1136,7 +1134,7 @@ namespace SellaRex
 
                 try
                 {
-                    ExchangeAppointment.Save(folder);
+                    ExchangeNote.Save(folder);
                 }
                 catch (Exception)
                 {
@@ -1157,8 +1155,7 @@ namespace SellaRex
             {
 
                 Microsoft.Exchange.WebServices.Data.Task tk = new Microsoft.Exchange.WebServices.Data.Task(service);
-                MapiTask mc = new MapiTask();
-                mc = (MapiTask)message.ToMapiMessageItem();
+                MapiTask mc = (MapiTask)message.ToMapiMessageItem();
                 try
                 {
 
@@ -1214,8 +1211,7 @@ namespace SellaRex
             {
                 ExchangeTask ticket = new ExchangeTask(exservices);
 
-                MapiTask mc = new MapiTask();
-                mc = (MapiTask)message.ToMapiMessageItem();
+                MapiTask mc = (MapiTask)message.ToMapiMessageItem();
 
                 try
                 {
@@ -1356,7 +1352,7 @@ namespace SellaRex
                 {
                     isCalendar = true;
                 }
-                ExchangeFolder ExchangeFolder = null;
+                ExchangeFolder exchangeFolder = null;
                 FolderId fd = null;
                 // With a mailbox name, the root is addressed in that mailbox without a server
                 // call. Otherwise the client's own root is bound here.
@@ -1366,8 +1362,8 @@ namespace SellaRex
                 }
                 else
                 {
-                    ExchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.MsgFolderRoot);
-                    fd = ExchangeFolder.Id;
+                    exchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.MsgFolderRoot);
+                    fd = exchangeFolder.Id;
                 }
 
 
@@ -1381,13 +1377,13 @@ namespace SellaRex
                     if (!string.IsNullOrEmpty(currentmailbox))
                     {
                         fd = new FolderId(WellKnownFolderName.Contacts, currentmailbox);
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
+                        return exchangeFolder;
                     }
                     else
                     {
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Contacts);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Contacts);
+                        return exchangeFolder;
                     }
                 }
                 else if (folderPath.ToLower().Contains("calendar") && FolderType == "IPF.Appointment")
@@ -1395,13 +1391,13 @@ namespace SellaRex
                     if (!string.IsNullOrEmpty(currentmailbox))
                     {
                         fd = new FolderId(WellKnownFolderName.Calendar, currentmailbox);
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
+                        return exchangeFolder;
                     }
                     else
                     {
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Calendar);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Calendar);
+                        return exchangeFolder;
                     }
                 }
                 else if (folderPath.ToLower().Contains("task") && FolderType == "IPF.Task")
@@ -1409,13 +1405,13 @@ namespace SellaRex
                     if (!string.IsNullOrEmpty(currentmailbox))
                     {
                         fd = new FolderId(WellKnownFolderName.Tasks, currentmailbox);
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, fd);
+                        return exchangeFolder;
                     }
                     else
                     {
-                        ExchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Tasks);
-                        return ExchangeFolder;
+                        exchangeFolder = ExchangeFolder.Bind(exchange_client, WellKnownFolderName.Tasks);
+                        return exchangeFolder;
                     }
                 }
 
@@ -1451,7 +1447,7 @@ namespace SellaRex
                                 if (folder.DisplayName == arr)
                                 {
                                     isFind = true;
-                                    ExchangeFolder = folder;
+                                    exchangeFolder = folder;
                                     fd = folder.Id;
                                 }
                             }
@@ -1498,7 +1494,7 @@ namespace SellaRex
                                 ef.FolderClass = FolderType;
                                 // The new folder becomes the parent for the next segment.
                                 ef.Save(fd);
-                                ExchangeFolder = ef;
+                                exchangeFolder = ef;
                                 fd = ef.Id;
                             }
                         }
@@ -1514,7 +1510,7 @@ namespace SellaRex
                 }
                 // This is null when currentmailbox is set and the path has no non-empty segment,
                 // because in that case the root was addressed by id and never bound.
-                return ExchangeFolder;
+                return exchangeFolder;
 
             }
             catch (Exception ex)
@@ -1596,7 +1592,6 @@ namespace SellaRex
                     // The temp file is deleted whether or not the Save succeeded.
                     File.Delete(filepath);
                 }
-                email = null;
             }
             catch (Exception ex)
             {
@@ -1700,20 +1695,17 @@ namespace SellaRex
                                             // so no destination folder is created for it.
                                             if (folderInfo.ContentCount > 0)
                                             {
-                                                // This local hides the tempPath property only inside
-                                                // this block. ImportMailItems still reads the
-                                                // property for its temp directory.
-                                                string tempPath = folderInfo.RetrieveFullPath().ToString();
+                                                string folderDestinationPath = folderInfo.RetrieveFullPath();
                                                 // Removes the store root from the source path, so
                                                 // "Top of Personal Folders\Inbox\Sub" becomes
                                                 // "Inbox\Sub".
-                                                tempPath = tempPath.Replace("Top of Personal Folders\\", "");
-                                                tempPath = tempPath.Replace("Top of Personal Folders\\", "");
+                                                folderDestinationPath = folderDestinationPath.Replace("Top of Personal Folders\\", "");
+                                                folderDestinationPath = folderDestinationPath.Replace("Top of Personal Folders\\", "");
                                                 // CurrentFolder is null when CreateFolder fails.
                                                 // Every CurrentFolder.Id below then throws, and each
                                                 // message of this folder ends in the per-message
                                                 // catch.
-                                                CurrentFolder = InitFolderPathID(tempPath, folderInfo.ContainerClass);
+                                                CurrentFolder = InitFolderPathID(folderDestinationPath, folderInfo.ContainerClass);
                                                 try
                                                 {
                                                     if (label6.InvokeRequired)
@@ -1736,14 +1728,14 @@ namespace SellaRex
                                                         {
                                                             // The extra 1 keeps the maximum above the final
                                                             // value of i, which never exceeds the message count.
-                                                            progressBar1.Maximum = (messageInfos.Count) + ((int)1);
-                                                            label6.Text = "Extracting Folder: ( " + (folderInfo.RetrieveFullPath().ToString()) + " )";
+                                                            progressBar1.Maximum = messageInfos.Count + 1;
+                                                            label6.Text = "Extracting Folder: ( " + folderInfo.RetrieveFullPath() + " )";
                                                         }));
                                                     }
                                                     else
                                                     {
-                                                        progressBar1.Maximum = (messageInfos.Count) + ((int)1);
-                                                        label6.Text = "Extracting Folder: ( " + (folderInfo.RetrieveFullPath().ToString()) + " )";
+                                                        progressBar1.Maximum = messageInfos.Count + 1;
+                                                        label6.Text = "Extracting Folder: ( " + folderInfo.RetrieveFullPath() + " )";
                                                     }
 
                                                     if (messageInfos.Count > 0)
@@ -1768,24 +1760,24 @@ namespace SellaRex
                                                             {
 
                                                                 MapiMessage message = personalStorage.ExtractMessage(msgInfo);
-                                                                bool isFileVisible = false;
+                                                                bool isOutsideDateRange = false;
 
-                                                                // isFileVisible set to true means the message is
-                                                                // skipped. Only messages delivered strictly inside
-                                                                // the picked range are imported, and with filtering
-                                                                // off every message is imported.
+                                                                // A message outside the date range is skipped. Only
+                                                                // messages delivered strictly inside the picked range
+                                                                // are imported, and with filtering off every message
+                                                                // is imported.
                                                                 if (checkBox1.Checked)
                                                                 {
                                                                     if (IsBetween(message.DeliveryTime, dateTimePicker1.Value, dateTimePicker2.Value))
                                                                     {
-                                                                        isFileVisible = false;
+                                                                        isOutsideDateRange = false;
                                                                     }
                                                                     else
                                                                     {
-                                                                        isFileVisible = true;
+                                                                        isOutsideDateRange = true;
                                                                     }
                                                                 }
-                                                                if (!isFileVisible)
+                                                                if (!isOutsideDateRange)
                                                                 {
                                                                     // Messages whose class contains "activity" are never
                                                                     // imported, although they still count toward the
@@ -1831,7 +1823,7 @@ namespace SellaRex
                                                                         progressBar1.Value = i;
                                                                         if (message.Subject != null)
                                                                         {
-                                                                            label6.Text = "Saving Message " + i + "/" + counter + ": ( " + (message.Subject.ToString()) + " )";
+                                                                            label6.Text = "Saving Message " + i + "/" + counter + ": ( " + message.Subject + " )";
                                                                         }
                                                                     }));
                                                                 }
@@ -1839,7 +1831,7 @@ namespace SellaRex
                                                                 {
                                                                     if (message.Subject != null)
                                                                     {
-                                                                        label6.Text = "Saving Message " + i + "/" + counter + ": ( " + (message.Subject.ToString()) + " )";
+                                                                        label6.Text = "Saving Message " + i + "/" + counter + ": ( " + message.Subject + " )";
                                                                     }
                                                                 }
                                                             }
@@ -2027,41 +2019,41 @@ namespace SellaRex
                 }
                 if (objectListView1.SelectedItem != null)
                 {
-                    string sourcefile = objectListView1.SelectedItem.Text.ToString();
-                    string mapping = objectListView1.SelectedItem.SubItems[1].Text.ToString();
+                    string sourcefile = objectListView1.SelectedItem.Text;
+                    string mapping = objectListView1.SelectedItem.SubItems[1].Text;
                     if (sourcefile != "" && MailBoxList.Count > 0)
                     {
                         // The null check keeps a second dialog from opening; FormClosed resets the
                         // field.
-                        if (szFrmMapping == null)
+                        if (mappingForm == null)
                         {
                             files = getSourceFileNode(sourcefile);
-                            szFrmMapping = new Mapping();
-                            szFrmMapping.Owner = this;
-                            szFrmMapping.CurrentPSTFile = sourcefile;
-                            szFrmMapping.OutlookMappingText = mapping;
-                            szFrmMapping.MailBoxList = MailBoxList;
-                            szFrmMapping.NodeData = files;
-                            szFrmMapping.exchange_client = exchange_client;
-                            szFrmMapping.StartPosition = FormStartPosition.CenterParent;
-                            szFrmMapping.FormClosed += (_, arg) =>
+                            mappingForm = new Mapping();
+                            mappingForm.Owner = this;
+                            mappingForm.CurrentPSTFile = sourcefile;
+                            mappingForm.OutlookMappingText = mapping;
+                            mappingForm.MailBoxList = MailBoxList;
+                            mappingForm.NodeData = files;
+                            mappingForm.exchange_client = exchange_client;
+                            mappingForm.StartPosition = FormStartPosition.CenterParent;
+                            mappingForm.FormClosed += (_, arg) =>
                             {
-                                if (szFrmMapping != null)
+                                if (mappingForm != null)
                                 {
                                     // The mapping is applied only when the dialog reports
                                     // changeAction.
-                                    if (szFrmMapping.changeAction)
+                                    if (mappingForm.changeAction)
                                     {
-                                        string source = szFrmMapping.CurrentPSTFile;
-                                        string map = szFrmMapping.OutlookMappingText;
+                                        string source = mappingForm.CurrentPSTFile;
+                                        string map = mappingForm.OutlookMappingText;
                                         ChangeMappingField(source, map);
-                                        files = szFrmMapping.NodeData;
+                                        files = mappingForm.NodeData;
                                     }
-                                    szFrmMapping = null;
+                                    mappingForm = null;
                                 }
                                 this.Enabled = true;
                             };
-                            szFrmMapping.ShowDialog();
+                            mappingForm.ShowDialog();
                         }
                     }
                 }

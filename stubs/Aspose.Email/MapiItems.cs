@@ -8,7 +8,7 @@ namespace Aspose.Email.Mapi
 {
     public class MapiContact : IMapiMessageItem
     {
-        public MapiContact()
+        private MapiContact()
         {
             NameInfo = new MapiContactName();
             ProfessionalInfo = new MapiContactProfessional();
@@ -208,11 +208,6 @@ namespace Aspose.Email.Mapi
 
     public class MapiTask : IMapiMessageItem
     {
-        public MapiTask()
-        {
-            Attachments = new List<MapiAttachment>();
-        }
-
         internal MapiTask(MapiMessage message)
         {
             PropertyBag p = message.Properties;
