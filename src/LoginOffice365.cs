@@ -26,8 +26,8 @@ namespace SellaRex
         public const int WM_NCLBUTTONDOWN = 161;
 
         public const int HT_CAPTION = 2;
-        private string txtTenantID = "YOUR_TENANT_ID";
-        private string txtClientID = "YOUR_CLIENT_ID";
+        private string tenantID = "YOUR_TENANT_ID";
+        private string clientID = "YOUR_CLIENT_ID";
         public bool IgnoreMetafile { get; set; }
         public string SERVER { get; set; }
         public string auth_type { get; set; }
@@ -439,8 +439,8 @@ namespace SellaRex
             {
                 this._office365_interface = new Office365LoginInterface();
                 this._office365_interface.accout_type = this.accout_type;
-                this._office365_interface.enterprise_client_id = this.txtClientID;
-                this._office365_interface.enterprise_tenant_id = this.txtTenantID;
+                this._office365_interface.enterprise_client_id = this.clientID;
+                this._office365_interface.enterprise_tenant_id = this.tenantID;
             }
 
             if (this._access_paramiter == null)
@@ -459,12 +459,12 @@ namespace SellaRex
                     try
                     {
                         this._office365_interface.accout_type = this.accout_type;
-                        this._access_paramiter.ClientId = txtClientID;
-                        this._access_paramiter.TenantId = txtTenantID;
+                        this._access_paramiter.ClientId = clientID;
+                        this._access_paramiter.TenantId = tenantID;
                         var options = new PublicClientApplicationOptions
                         {
-                            ClientId = txtClientID,
-                            TenantId = txtTenantID,
+                            ClientId = clientID,
+                            TenantId = tenantID,
 
                         };
                         string tenant_type = "common";
